@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members and no behaviour.
+/// </summary>
+internal sealed class EmptyBuilder
+{
+}
