@@ -13,7 +13,7 @@ internal sealed partial class SheetWriterContext
     public SheetWriterContext(WorkbookContext workbook)
     {
         Assign(workbook);
-        Assign(workbook.GetStringManager());
+        Assign(workbook.GetSharedStrings());
         Assign(GetWorkbook().GetCurrentSource());
     }
 
@@ -23,7 +23,7 @@ internal sealed partial class SheetWriterContext
     public SheetWriterContext(WorkbookContext workbook, DocumentDataSource dataSource)
     {
         Assign(workbook);
-        Assign(workbook.GetStringManager());
+        Assign(workbook.GetSharedStrings());
         Assign(dataSource);
     }
 }

@@ -3,6 +3,11 @@ using System.Xml;
 internal sealed class XmlNamespaces
 {
     /// <summary>
+    /// The SpreadsheetML main namespace, which cell elements such as the formula are created in.
+    /// </summary>
+    public const string DataNamespace = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
+
+    /// <summary>
     /// Registers three prefix and namespace pairs on the document's name table, so XPath queries on
     /// this document can use those prefixes.
     /// </summary>

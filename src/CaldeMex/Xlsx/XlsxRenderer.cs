@@ -21,7 +21,7 @@ namespace CaldeMex.Xlsx
                 // The chart list is built once and shared by all sheets.
                 var chartCollection = package.GetParts()
                     .Where(i => i.Uri.ToString().StartsWith(ResourceStringLoader.ResolveString(2092928986)))
-                    .Select(j => new Chart(package, j.Uri.ToString()))
+                    .Select(j => new Chart(j.Uri.ToString(), package))
                     .ToList();
 
                 foreach (var sheetInfo in relationShipObject)

@@ -8,7 +8,6 @@ using System.Web;
 using System.Xml.XPath;
 
 using System.Xml;
-using System.Web.UI;
 
 namespace CaldeMex.Xlsx.Data
 {
@@ -247,7 +246,7 @@ namespace CaldeMex.Xlsx.Data
         {
             Name = itemName;
 
-            var tagName = itemName.ToString(true, context.jj());
+            var tagName = itemName.ToString(true, context.GetCurrentSource());
             tagName = tagName.Replace("\"", "\"\"");
 
             // The value is HTML-encoded, quotes become &quot; and line breaks become <br />, so

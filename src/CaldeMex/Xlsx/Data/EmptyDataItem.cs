@@ -39,7 +39,7 @@ namespace CaldeMex.Xlsx.Data
     {
       // Empty text is taken from the context at write time. Before WriteXml runs, ToString returns
       // null.
-      SetEmptyText(context.jj().EmptyValue ?? string.Empty);
+      SetEmptyText(context.GetCurrentSource().EmptyValue ?? string.Empty);
       return base.WriteXml(node, itemName, context);
     }
 

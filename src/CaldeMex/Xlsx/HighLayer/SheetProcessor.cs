@@ -102,7 +102,7 @@ namespace CaldeMex.Xlsx.HighLayer
         {
             // The cell's numeric value is used as an index into the shared-string table, so this
             // is only valid for cells of type String.
-            DataItemName parameterName = DataItemName.ParseLine(GetDataContext().GetSharedStrings()[(int)currentParameter.Value]).FirstOrDefault(p => GetDataContext().GetDataPart()[p] is TableDataItem);
+            DataItemName parameterName = DataItemName.ParseLine(GetDataContext().GetSharedStrings()[(int)currentParameter.Value]).FirstOrDefault(p => GetDataContext().GetCurrentSource()[p] is TableDataItem);
 
             if (parameterName == null)
             {
@@ -112,7 +112,7 @@ namespace CaldeMex.Xlsx.HighLayer
             }
             else
             {
-                TableDataItem table = GetDataContext().GetDataPart()[parameterName] as TableDataItem;
+                TableDataItem table = GetDataContext().GetCurrentSource()[parameterName] as TableDataItem;
 
                 // A table with no rows still takes one cell, so the coordinate never has a height
                 // of zero.
@@ -231,12 +231,12 @@ namespace CaldeMex.Xlsx.HighLayer
                 return;
             }
 
-            if (!GetDataContext().GetDataPart().Keys.Contains((DataItemName)table.DataSourceId))
+            if (!GetDataContext().GetCurrentSource().Keys.Contains((DataItemName)table.DataSourceId))
             {
                 return;
             }
 
-            TableDataItem dataItem = GetDataContext().GetDataPart()[(DataItemName)table.DataSourceId] as TableDataItem;
+            TableDataItem dataItem = GetDataContext().GetCurrentSource()[(DataItemName)table.DataSourceId] as TableDataItem;
 
             TableCellWriter adapter = new TableCellWriter(GetSheet(), table, GetDataContext());
             adapter.Extend(dataItem);

@@ -242,6 +242,48 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             }
         }
 
+        /// <summary>
+        /// A series is its own list reference.
+        /// </summary>
+        internal Series GetListReference()
+        {
+            return this;
+        }
+
+        internal XmlNode GetBase()
+        {
+            return _internalNode;
+        }
+
+        public void Extend(Table table)
+        {
+            Extend(table, true);
+        }
+
+        /// <summary>
+        /// Writes the ranges back into the series node.
+        /// </summary>
+        public void SetReference()
+        {
+            Save();
+        }
+
+        /// <summary>
+        /// The number of value points the range covers now.
+        /// </summary>
+        public int Getcount()
+        {
+            return ValuesTo.Row - ValuesFrom.Row + 1;
+        }
+
+        public void Setcount(int count)
+        {
+            foreach (XmlNode ptCount in _internalNode.SelectNodes(".//c:ptCount", XmlNamespaces.CreateNamespaceManager(_internalNode.OwnerDocument)))
+            {
+                ptCount.Attributes["val"].Value = count.ToString();
+            }
+        }
+
         public XlsxPoint AxisLabelReference { get; set; }
 
         public XlsxPoint CategoriesFrom { get; set; }

@@ -109,9 +109,8 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
 
             if (!string.IsNullOrEmpty(Sheet))
             {
-                // "->" is written here, while Parse only splits on '!', so a string with a sheet
-                // does not parse back to the same sheet.
-                result = Sheet + "->";
+                // '!' separates the sheet, as Parse reads it back.
+                result = Sheet + "!";
             }
 
             if (ColumnFixed)
