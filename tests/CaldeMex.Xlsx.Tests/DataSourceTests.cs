@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using CaldeMex.Xlsx.Data;
 using Xunit;
@@ -40,6 +41,7 @@ namespace CaldeMex.Xlsx.Tests
             Assert.Equal("Remove", DataItem.ConvertFrom(ColorAction.Remove).ToString());
             Assert.IsType<DateDataItem>(DataItem.ConvertFrom(DateTime.Today));
             Assert.Empty(Assert.IsType<TableDataItem>(DataItem.ConvertFrom(new DataTable())).Rows);
+            Assert.Equal(2, Assert.IsType<TableDataItem>(DataItem.ConvertFrom(new List<int> { 1, 2 })).Rows.Count);
         }
 
         [Fact]

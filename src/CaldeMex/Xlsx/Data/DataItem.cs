@@ -137,11 +137,10 @@ namespace CaldeMex.Xlsx.Data
 
             #region Convert Unknown Object
 
-            // An exact key match is tried first. Otherwise the first key that the type derives
-            // from wins, in dictionary order. Interface keys such as IEnumerable never match
-            // through IsSubclassOf.
+            // An exact key match is tried first. Otherwise the first key that the type can be
+            // assigned to wins, in dictionary order, so interface keys such as IEnumerable match.
             var t = (registeredTypes.ContainsKey(o.GetType()) ? o.GetType() : null)
-                ?? registeredTypes.Keys.FirstOrDefault(dt => o.GetType() == dt || o.GetType().IsSubclassOf(dt));
+                ?? registeredTypes.Keys.FirstOrDefault(dt => dt.IsAssignableFrom(o.GetType()));
 
 			if (t != null)
 			{

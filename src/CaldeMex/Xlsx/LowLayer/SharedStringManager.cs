@@ -43,7 +43,7 @@ namespace CaldeMex.Xlsx.LowLayer
             this.doc = new XmlDocument();
             doc.Load(inputStream);
 
-            var result = doc.SelectNodes($"sst/si", XmlNamespaces.CreateNamespaceManager(this.doc));
+            var result = doc.SelectNodes($"default:sst/default:si", XmlNamespaces.CreateNamespaceManager(this.doc));
             var list = result.Cast<XmlNode>();
 
             // InnerText flattens rich-text runs, so formatting inside an entry is lost when it is
@@ -103,7 +103,7 @@ namespace CaldeMex.Xlsx.LowLayer
 
         public void Save(Package package, string partName)
         {
-            var list = this.doc.SelectSingleNode($"sst", XmlNamespaces.CreateNamespaceManager(this.doc));
+            var list = this.doc.SelectSingleNode($"default:sst", XmlNamespaces.CreateNamespaceManager(this.doc));
 
             StringBuilder builder = new StringBuilder();
             foreach (var item in this.node)

@@ -183,9 +183,8 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             }
             set
             {
-                // Only one letter is written, so this covers columns 0 to 25 (A to Z); row 0 is
-                // written as "1", e.g. column 2, row 4 gives "C5".
-                this.node.Attributes["r"].Value = String.Format("{0}{1}", ((char)(value.Column + 65)).ToString(), value.Row + 1);
+                // Row 0 is written as "1", e.g. column 2, row 4 gives "C5".
+                this.node.Attributes["r"].Value = value.ToXlsxString();
                 this.point = value;
             }
         }

@@ -91,9 +91,8 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
                 newIdxNode.Attributes.Append(attr);
                 s.GetBase().ReplaceChild(newIdxNode, s.GetBase().SelectSingleNode(xlsx + "idx", XmlNamespaces.CreateNamespaceManager(s.GetBase().OwnerDocument)));
                 XmlNode newOrderNode = GetDocument().CreateNode(XmlNodeType.Element, xlsx + "order", "http://schemas.openxmlformats.org/drawingml/2006/chart");
-                // The same attribute object is reused for the order node, so idx and order always
-                // carry the same value.
-                newOrderNode.Attributes.Append(attr);
+                // The order node gets a copy of the attribute, so idx and order carry the same value.
+                newOrderNode.Attributes.Append((XmlAttribute)attr.Clone());
                 s.GetBase().ReplaceChild(newOrderNode, s.GetBase().SelectSingleNode(xlsx + "order", XmlNamespaces.CreateNamespaceManager(s.GetBase().OwnerDocument)));
             });
 

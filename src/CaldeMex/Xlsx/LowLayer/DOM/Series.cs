@@ -19,22 +19,20 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         {
             _parentChart = parentChart;
 
-            // These XPath expressions start with "//", so each searches the whole owner document,
-            // not just this series node; with several series they all find the first match in the
-            // chart.
-            var catNode = node.SelectSingleNode("//c:cat", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
-            var valNode = node.SelectSingleNode("//c:val", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
-            var nameNode = node.SelectSingleNode("//c:tx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
-            // Id is read from the firstSliceAng value, and this throws if that element is absent.
-            Id = int.Parse(node.SelectSingleNode("//c:firstSliceAng", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).Attributes["val"].Value);
+            // Each series reads its own children, so several series keep their own formulas.
+            var catNode = node.SelectSingleNode("c:cat", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
+            var valNode = node.SelectSingleNode("c:val", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
+            var nameNode = node.SelectSingleNode("c:tx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
+            // Id is read from the series' idx value.
+            Id = int.Parse(node.SelectSingleNode("c:idx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).Attributes["val"].Value);
 
             if (nameNode != null)
             {
-                AxisLabelReference = XlsxPoint.Parse(nameNode.SelectSingleNode("//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText);
+                AxisLabelReference = XlsxPoint.Parse(nameNode.SelectSingleNode(".//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText);
             }
             if (catNode != null)
             {
-                _categoriesFromFormula = catNode.SelectSingleNode("//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText;
+                _categoriesFromFormula = catNode.SelectSingleNode(".//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText;
                 // A formula like Sheet1!$A$2:$A$10 splits into the start and end point; a
                 // single-cell formula gives the same point for both.
                 var fSplit = _categoriesFromFormula.Split(':');
@@ -47,7 +45,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             }
             if (valNode != null)
             {
-                _valuesFromFormula = valNode.SelectSingleNode("//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText;
+                _valuesFromFormula = valNode.SelectSingleNode(".//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText;
                 var fSplit = _valuesFromFormula.Split(':');
 
                 ValuesFrom = XlsxPoint.Parse(fSplit.First());
@@ -216,29 +214,28 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         }
 
         /// <summary>
-        /// Writes Id into both firstSliceAng and idx, then writes the points back as formulas. The
+        /// Writes Id into idx, then writes the points back as formulas. The
         /// ranges are joined as From:To.
         /// </summary>
         public void Save()
         {
             var node = _internalNode;
-            var xNameNode = node.SelectSingleNode("//c:tx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)) as XmlNode;
-            var xCatNode = node.SelectSingleNode("//c:cat", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
-            var xValNode = node.SelectSingleNode("//c:val", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
-            node.SelectSingleNode("//c:firstSliceAng", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).Attributes["val"].Value = Id.ToString();
-            node.SelectSingleNode("//c:idx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).Attributes["val"].Value = Id.ToString();
+            var xNameNode = node.SelectSingleNode("c:tx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)) as XmlNode;
+            var xCatNode = node.SelectSingleNode("c:cat", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
+            var xValNode = node.SelectSingleNode("c:val", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
+            node.SelectSingleNode("c:idx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).Attributes["val"].Value = Id.ToString();
 
             if (xNameNode != null)
             {
-                xNameNode.SelectSingleNode("//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText = AxisLabelReference.ToXlsxString();
+                xNameNode.SelectSingleNode(".//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText = AxisLabelReference.ToXlsxString();
             }
             if (xCatNode != null)
             {
-                xCatNode.SelectSingleNode("//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText = $"{CategoriesFrom.ToXlsxString()}:{CategoriesTo.ToXlsxString()}";
+                xCatNode.SelectSingleNode(".//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText = $"{CategoriesFrom.ToXlsxString()}:{CategoriesTo.ToXlsxString()}";
             }
             if (xValNode != null)
             {
-                xValNode.SelectSingleNode("//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText = $"{ValuesFrom.ToXlsxString()}:{ValuesTo.ToXlsxString()}";
+                xValNode.SelectSingleNode(".//c:f", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText = $"{ValuesFrom.ToXlsxString()}:{ValuesTo.ToXlsxString()}";
             }
         }
 
