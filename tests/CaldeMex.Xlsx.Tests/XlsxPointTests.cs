@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using CaldeMex.Xlsx.LowLayer.DOM;
 using Xunit;
 
@@ -38,6 +39,8 @@ namespace CaldeMex.Xlsx.Tests
             Assert.True(XlsxPoint.Parse("Sheet1!A5") == XlsxPoint.Parse("A5"));
             Assert.True(XlsxPoint.Parse("Sheet1!A5") != XlsxPoint.Parse("Sheet2!A5"));
             Assert.True(XlsxPoint.Parse("Sheet1!A5") != XlsxPoint.Parse("A6"));
+            Assert.Contains(XlsxPoint.Parse("A5"), new HashSet<XlsxPoint> { XlsxPoint.Parse("Sheet1!A5") });
+            Assert.Equal(XlsxPoint.Parse("A1").GetHashCode(), new XlsxPoint().GetHashCode());
         }
     }
 }

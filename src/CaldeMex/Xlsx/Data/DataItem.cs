@@ -248,12 +248,12 @@ namespace CaldeMex.Xlsx.Data
             var tagName = itemName.ToString(true, context.GetCurrentSource());
             tagName = tagName.Replace("\"", "\"\"");
 
-            // The value is HTML-encoded, quotes become &quot; and line breaks become <br />, so
+            // The value is HTML-encoded, quotes become &quot; and line breaks become &#10;, so
             // the result can be placed back into InnerXml without breaking the markup.
             node.InnerXml = StringHelper.ReplaceIgnoreCase(
                 node.InnerXml,
                 tagName,
-                HttpUtility.HtmlEncode(ToString()).Replace("\"", "&quot;").Replace(Environment.NewLine, "<br />"));
+                HttpUtility.HtmlEncode(ToString()).Replace("\"", "&quot;").Replace(Environment.NewLine, "&#10;"));
             return node;
         }
 

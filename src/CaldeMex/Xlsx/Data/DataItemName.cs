@@ -121,7 +121,7 @@ namespace CaldeMex.Xlsx.Data
                 sb.Append("." + mCall);
             }
 
-            // Format is captured including its x: prefix, so the output shows 'x:x:...; the stored
+            // Format is captured without its 'x: prefix, which is written back here; the stored
             // value is used unchanged as a .NET format string.
             if (!string.IsNullOrEmpty(this.Format))
             {

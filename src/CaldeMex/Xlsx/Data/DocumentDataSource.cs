@@ -86,7 +86,7 @@ namespace CaldeMex.Xlsx.Data
     {
       // Groups are read by name in DataItemName.ParseAll. Renaming Type, Namespace, Name,
       // MemberCall or Format here breaks parsing.
-      return new Regex(string.Format("{0}[\\s\\t\\r\\n]*(((?<Type>\\w+):)?((?<Namespace>[\\w,\\ ]*[\\w]+)::)?(?<Name>[\\w\\ ]+)(?<MemberCall>('|)(\\.*[\\w]+(\\([^\\)]*?\\)|))+('|))?((?<Format>x:[^\']+))?)[\\s\\t\\r\\n]*{1}", Regex.Escape(startingToken), Regex.Escape(endingToken)));
+      return new Regex(string.Format("{0}[\\s\\t\\r\\n]*(((?<Type>\\w+):)?((?<Namespace>[\\w,\\ ]*[\\w]+)::)?(?<Name>[\\w\\ ]+)(?<MemberCall>('|)(\\.*[\\w]+(\\([^\\)]*?\\)|))+('|))?('?x:(?<Format>[^\']+?))?)[\\s\\t\\r\\n]*{1}", Regex.Escape(startingToken), Regex.Escape(endingToken)));
     }
 
     /// <summary>
@@ -157,9 +157,10 @@ namespace CaldeMex.Xlsx.Data
       [DebuggerStepThrough]
       get
       {
-        // The getter looks up by Name alone, which turns the key into a fresh parse of that text.
-        // Namespace and member calls are dropped, so only namespace-less entries are found.
-        key = key.Name;
+        // An entry stored under the full key is found first. Otherwise the getter looks up by Name
+        // alone, a fresh parse of that text without namespace, so "NS::NAME" finds a row's NAME.
+        if (!GetSource().ContainsKey(key))
+          key = key.Name;
         if (!GetSource().ContainsKey(key))
         {
           return new EmptyDataItem();

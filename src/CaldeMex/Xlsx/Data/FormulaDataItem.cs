@@ -3,9 +3,9 @@ using CaldeMex.Xlsx.LowLayer.DOM;
 namespace CaldeMex.Xlsx.Data
 {
     /// <summary>
-    /// Not marked [Serializable], unlike its siblings, so a serialized DocumentDataSource holding
-    /// one will fail.
+    /// Marked [Serializable] like its siblings, so a DocumentDataSource holding one serializes.
     /// </summary>
+    [System.Serializable]
     public class FormulaDataItem: DataItem
     {
         #region Fields

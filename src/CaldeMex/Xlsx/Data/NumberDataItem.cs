@@ -84,12 +84,12 @@ namespace CaldeMex.Xlsx.Data
         return Convert.ToString(InnerData);
       else
       {
-        // Unboxing needs the exact boxed type. Only the cast matching the stored type succeeds,
-        // and the others throw and are ignored. Stored int, short or float values match none of
-        // these, so the result is empty.
+        // Every boxed number formats itself here. Unboxing below needs the exact boxed type, so
+        // only the cast matching a stored double or decimal succeeds, giving the same text; the
+        // others throw and are ignored.
         try
         {
-          data = ((Int64)InnerData).ToString(Name.Format);
+          data = ((IFormattable)InnerData).ToString(Name.Format, null);
         }
         catch { }
 

@@ -46,11 +46,17 @@ namespace CaldeMex.Xlsx.LowLayer
             var result = doc.SelectNodes($"default:sst/default:si", XmlNamespaces.CreateNamespaceManager(this.doc));
             var list = result.Cast<XmlNode>();
 
-            // InnerText flattens rich-text runs, so formatting inside an entry is lost when it is
-            // saved.
+            // The text of an entry joins its runs and leaves out its phonetic text; Save keeps the
+            // entry's own XML while that text is unchanged.
             this.node = list
-                .Select(i => i.InnerText)
+                .Select(i => this.GetText(i))
                 .ToList();
+        }
+
+        private string GetText(XmlNode entry)
+        {
+            return string.Concat(entry.SelectNodes("default:t|default:r/default:t", XmlNamespaces.CreateNamespaceManager(this.doc))
+                .Cast<XmlNode>().Select(t => t.InnerText));
         }
 
         internal XmlDocument GetDocument()
@@ -105,11 +111,19 @@ namespace CaldeMex.Xlsx.LowLayer
         {
             var list = this.doc.SelectSingleNode($"default:sst", XmlNamespaces.CreateNamespaceManager(this.doc));
 
+            var loaded = list.SelectNodes("default:si", XmlNamespaces.CreateNamespaceManager(this.doc)).Cast<XmlNode>().ToList();
+            int index = 0;
+
             StringBuilder builder = new StringBuilder();
             foreach (var item in this.node)
             {
-                // Every entry is rewritten as a single plain <t>, escaped for XML.
-                builder.AppendFormat("<si><t>{0}</t></si>", HttpUtility.HtmlEncode(item));
+                // An unchanged entry keeps its own XML, runs and phonetic text included; any other
+                // entry is rewritten as a single plain <t>, escaped for XML.
+                XmlNode original = loaded.ElementAtOrDefault(index++);
+                if (original != null && this.GetText(original) == item)
+                    builder.Append(original.OuterXml);
+                else
+                    builder.AppendFormat("<si><t>{0}</t></si>", HttpUtility.HtmlEncode(item));
             }
 
             list.InnerXml = builder.ToString();

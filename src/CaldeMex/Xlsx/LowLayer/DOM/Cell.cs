@@ -42,8 +42,8 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             {
                 this.Type = CellType.Scalar;
                 // The value is parsed with the invariant culture, so "1.5" reads the same under
-                // any locale.
-                this.value = decimal.Parse(node.SelectSingleNode("XLSX:v", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText, CultureInfo.InvariantCulture);
+                // any locale; exponents such as "1E-3" are read, and text such as an error stays 0.
+                decimal.TryParse(node.SelectSingleNode("XLSX:v", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.value);
             }
 
             // For a shared-string cell, Value holds the index into the shared-string table, not
@@ -82,7 +82,8 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
                 if (formulaNode == null)
                 {
                     formulaNode = this.node.OwnerDocument.CreateElement("XLSX:f", XmlNamespaces.DataNamespace);
-                    this.node.AppendChild(formulaNode);
+                    // The formula comes first in a cell, before its value.
+                    this.node.PrependChild(formulaNode);
                 }
                 formulaNode.InnerText = value;
             }
@@ -99,15 +100,15 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             }
             set
             {
-                // The XML is updated only when a value node already exists; otherwise only the
-                // in-memory value changes.
+                // A cell without a value node gets one, so the value is written to the XML too.
                 this.value = value;
                 XmlNode valueNode = this.node.SelectSingleNode("XLSX:v", XmlNamespaces.CreateNamespaceManager(this.node.OwnerDocument));
 
-                if (valueNode != null)
+                if (valueNode == null)
                 {
-                    valueNode.InnerText = value.ToString(CultureInfo.InvariantCulture);
+                    valueNode = this.node.AppendChild(this.node.OwnerDocument.CreateElement("XLSX:v", XmlNamespaces.DataNamespace));
                 }
+                valueNode.InnerText = value.ToString(CultureInfo.InvariantCulture);
             }
         }
 

@@ -76,7 +76,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
 
         public void Save()
         {
-            string xlsx = "XLSX:";
+            string xlsx = "c:";
             int index = 0;
 
             // Series are renumbered in list order, so idx and order run 0, 1, 2, ... after each

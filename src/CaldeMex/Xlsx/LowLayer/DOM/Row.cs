@@ -77,13 +77,13 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         {
             get
             {
-                // Bounds come from the "spans" attribute; with no "spans" both bounds are -1, so
-                // any index of 0 or more throws.
+                // Bounds come from the "spans" attribute; with no "spans" both bounds are -1, and
+                // any index of 0 or more is looked up.
                 if (col < SpanFrom)
                 {
                     throw new IndexOutOfRangeException("Collection out of range");
                 }
-                if (col > SpanTo)
+                if (col > SpanTo && SpanTo != -1)
                 {
                     throw new IndexOutOfRangeException("Collection out of range");
                 }

@@ -125,14 +125,14 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
                     }
                 }
             }
-            // Needs a row above rowNumber; Last throws when there is none, so inserting before the
-            // first row fails.
-            var lastRowBelowNewRowNumber = Rows.Last(r => r.Index < newRowNumber);
+            // With no row above rowNumber, the row goes first in the list and in sheetData, as
+            // InsertAfter a null node inserts at the start.
+            var lastRowBelowNewRowNumber = Rows.LastOrDefault(r => r.Index < newRowNumber);
             row.Index = newRowNumber;
             Rows.Insert(Rows.IndexOf(lastRowBelowNewRowNumber) + 1, row);
 
             InternalDocument.SelectSingleNode("//default:sheetData", XmlNamespaces.CreateNamespaceManager(InternalDocument))
-                .InsertAfter(row.GetNode(), lastRowBelowNewRowNumber.GetNode());
+                .InsertAfter(row.GetNode(), lastRowBelowNewRowNumber?.GetNode());
             return row;
         }
 

@@ -152,8 +152,8 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             Columns.Insert(Columns.IndexOf(column) + 1, newCol);
             column.GetXmlNode().ParentNode.InsertAfter(newCol.GetXmlNode(), column.GetXmlNode());
             BottomRight = BottomRight.MoveRight(1);
-            // RowCount is stored in the autoFilter raCount attribute and is kept in step with each
-            // column change.
+            // RowCount is stored in the count attribute of tableColumns and is kept in step with
+            // each column change.
             RowCount++;
             return newCol;
         }
@@ -181,19 +181,19 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         }
 
         /// <summary>
-        /// Throws if the autoFilter node or its raCount attribute is missing.
+        /// The number of columns, from the count attribute of tableColumns.
         /// </summary>
         public int RowCount
         {
             get
             {
-                var rowCountNode = GetInternalDocument().SelectSingleNode("//default:autoFilter", XmlNamespaces.CreateNamespaceManager(GetInternalDocument()));
-                return int.Parse(rowCountNode.Attributes["raCount"].Value);
+                var rowCountNode = GetInternalDocument().SelectSingleNode("//default:table/default:tableColumns", XmlNamespaces.CreateNamespaceManager(GetInternalDocument()));
+                return int.Parse(rowCountNode.Attributes["count"].Value);
             }
             set
             {
-                var rowCountNode = GetInternalDocument().SelectSingleNode("//default:autoFilter", XmlNamespaces.CreateNamespaceManager(GetInternalDocument()));
-                rowCountNode.Attributes["raCount"].Value = value.ToString();
+                var rowCountNode = GetInternalDocument().SelectSingleNode("//default:table/default:tableColumns", XmlNamespaces.CreateNamespaceManager(GetInternalDocument()));
+                rowCountNode.Attributes["count"].Value = value.ToString();
             }
         }
 

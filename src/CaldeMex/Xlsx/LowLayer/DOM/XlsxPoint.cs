@@ -164,9 +164,9 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
 
         public override int GetHashCode()
         {
-            // Includes the sheet and throws on a null Sheet, so points that compare equal through
-            // an empty sheet can hash differently.
-            return Row.GetHashCode() * 3 + Column.GetHashCode() * 5 + Sheet.GetHashCode() * 7;
+            // Leaves the sheet out, as an empty or null sheet equals any sheet, so equal points
+            // hash alike.
+            return Row.GetHashCode() * 3 + Column.GetHashCode() * 5;
         }
 
         public override bool Equals(object obj)
