@@ -35,9 +35,8 @@ namespace CaldeMex.Xlsx
                     sheetProcessor.SetCharts(chartCollection);
                     sheetProcessor.SetOptions(workbookDom);
                     sheetProcessor.SetDataContext(new WorkbookContext(dataSource, sharedString, package));
-                    var expressionProcessor = sheetProcessor;
-                    expressionProcessor.ProcessSheet();
-                    var table = expressionProcessor.GetParametersMap();
+                    sheetProcessor.ProcessSheet();
+                    var table = sheetProcessor.GetParametersMap();
 
                     // Writes every evaluated parameter into its cell before the sheet part is
                     // saved.

@@ -63,9 +63,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         {
             // The copy is built from a deep-cloned node, so its cells are parsed anew rather than
             // shared.
-            Row result = new Row(this.node.CloneNode(true));
-
-            return result;
+            return new Row(this.node.CloneNode(true));
         }
 
         /// <summary>

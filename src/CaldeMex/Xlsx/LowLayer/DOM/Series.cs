@@ -187,7 +187,6 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
                         tempseries._nameFromReference = col.Name;
                     }
                     tempseries._valuesFromFormula = col.Name;
-                    tempseries._valuesFromFormula = col.Name;
 
                     // Name and values now hold an exact column name, so this recursive call takes
                     // the first branch and does not expand again.
@@ -220,7 +219,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         public void Save()
         {
             var node = _internalNode;
-            var xNameNode = node.SelectSingleNode("c:tx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)) as XmlNode;
+            var xNameNode = node.SelectSingleNode("c:tx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
             var xCatNode = node.SelectSingleNode("c:cat", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
             var xValNode = node.SelectSingleNode("c:val", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument));
             node.SelectSingleNode("c:idx", XmlNamespaces.CreateNamespaceManager(node.OwnerDocument)).Attributes["val"].Value = Id.ToString();

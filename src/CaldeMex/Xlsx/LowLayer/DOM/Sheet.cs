@@ -26,7 +26,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             Name = Path.GetFileName(sheetUri);
             // Tables are loaded while the sheet stream is still open, and both read from the same
             // package.
-            using (var file = package.GetPart(new Uri(sheetUri, UriKind.Relative)).GetStream() as Stream)
+            using (var file = package.GetPart(new Uri(sheetUri, UriKind.Relative)).GetStream())
             {
                 InitSheet(file);
                 InitTables(package, sheetUri);
@@ -158,14 +158,13 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             {
                 var row = Rows.FirstOrDefault(rowA => rowA.Index == nRow);
                 if (row == null) return null;
-                var cell = row[nCell];
-                return cell;
+                return row[nCell];
             }
         }
 
         public static string[] GetSheetIds(Package package, string workBookXml)
         {
-            using (var workbook = package.GetPart(new Uri(workBookXml, UriKind.Relative)).GetStream() as Stream)
+            using (var workbook = package.GetPart(new Uri(workBookXml, UriKind.Relative)).GetStream())
             {
                 return GetSheetIds(workbook);
             }
@@ -175,13 +174,12 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         {
             var workBookDocument = new XmlDocument();
             workBookDocument.Load(workBookXmlStream);
-            var sheetIds = workBookDocument.SelectNodes("//default:sheets/default:sheet", XmlNamespaces.CreateNamespaceManager(workBookDocument)).Cast<XmlNode>().Select(node => node.Attributes["r:id"].Value).ToArray();
-            return sheetIds;
+            return workBookDocument.SelectNodes("//default:sheets/default:sheet", XmlNamespaces.CreateNamespaceManager(workBookDocument)).Cast<XmlNode>().Select(node => node.Attributes["r:id"].Value).ToArray();
         }
 
         public void Save(Package package, string workBookXml)
         {
-            using (var file = package.GetPart(new Uri(workBookXml, UriKind.Relative)).GetStream() as Stream)
+            using (var file = package.GetPart(new Uri(workBookXml, UriKind.Relative)).GetStream())
             {
                 InternalDocument.Save(file);
                 // Cuts off leftover bytes when the new XML is shorter than the old part.

@@ -75,7 +75,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         {
             table.SetPackage(package);
             table.SetTableFilename(tableFilename);
-            using (var file = package.GetPart(new Uri(tableFilename, UriKind.Relative)).GetStream() as Stream)
+            using (var file = package.GetPart(new Uri(tableFilename, UriKind.Relative)).GetStream())
             {
                 var tableXml = new XmlDocument();
                 tableXml.Load(file);
@@ -217,7 +217,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
 
         public void Save()
         {
-            using (var file = GetPackage().GetPart(new Uri(GetTableFilename(), UriKind.Relative)).GetStream() as Stream)
+            using (var file = GetPackage().GetPart(new Uri(GetTableFilename(), UriKind.Relative)).GetStream())
             {
                 GetInternalDocument().Save(file);
                 file.SetLength(file.Position);

@@ -91,7 +91,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
                 column = (columnName[0] - 'A');
             }
 
-            var point = new XlsxPoint
+            return new XlsxPoint
             {
                 ColumnFixed = columnFixed,
                 RowFixed = rowFixed,
@@ -99,8 +99,6 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
                 Column = column,
                 Row = int.Parse(rowIndex) - 1
             };
-
-            return point;
         }
 
         public string ToXlsxString()
