@@ -65,35 +65,35 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         public bool Match(Table table, XlsxPoint left, XlsxPoint right)
         {
             // True when at least one series references a range within the given bounds.
-            return this.Series.Count(s => s.GetListReference().Match(table, left, right)) > 0;
+            return this.Series.Count(s => s.Match(table, left, right)) > 0;
         }
 
         public void Extend(Table table)
         {
-            this.Series.ToList().ForEach(s => s.GetListReference().Extend(table));
+            this.Series.ToList().ForEach(s => s.Extend(table));
             this.Save();
         }
 
         public void Save()
         {
-            string xlsx = "c:";
+            string prefix = "c:";
             int index = 0;
 
             // Series are renumbered in list order, so idx and order run 0, 1, 2, ... after each
             // save.
             Series.ToList().ForEach(s => {
-                s.GetListReference().SetReference();
-                s.GetListReference().Setcount(s.GetListReference().Getcount());
+                s.Save();
+                s.SetCount(s.GetCount());
 
-                XmlNode newIdxNode = GetDocument().CreateNode(XmlNodeType.Element, xlsx + "idx", "http://schemas.openxmlformats.org/drawingml/2006/chart");
+                XmlNode newIdxNode = GetDocument().CreateNode(XmlNodeType.Element, prefix + "idx", "http://schemas.openxmlformats.org/drawingml/2006/chart");
                 XmlAttribute attr = GetDocument().CreateAttribute("val");
                 attr.Value = (index++).ToString();
                 newIdxNode.Attributes.Append(attr);
-                s.GetBase().ReplaceChild(newIdxNode, s.GetBase().SelectSingleNode(xlsx + "idx", XmlNamespaces.CreateNamespaceManager(s.GetBase().OwnerDocument)));
-                XmlNode newOrderNode = GetDocument().CreateNode(XmlNodeType.Element, xlsx + "order", "http://schemas.openxmlformats.org/drawingml/2006/chart");
+                s.GetNode().ReplaceChild(newIdxNode, s.GetNode().SelectSingleNode(prefix + "idx", XmlNamespaces.CreateNamespaceManager(s.GetNode().OwnerDocument)));
+                XmlNode newOrderNode = GetDocument().CreateNode(XmlNodeType.Element, prefix + "order", "http://schemas.openxmlformats.org/drawingml/2006/chart");
                 // The order node gets a copy of the attribute, so idx and order carry the same value.
                 newOrderNode.Attributes.Append((XmlAttribute)attr.Clone());
-                s.GetBase().ReplaceChild(newOrderNode, s.GetBase().SelectSingleNode(xlsx + "order", XmlNamespaces.CreateNamespaceManager(s.GetBase().OwnerDocument)));
+                s.GetNode().ReplaceChild(newOrderNode, s.GetNode().SelectSingleNode(prefix + "order", XmlNamespaces.CreateNamespaceManager(s.GetNode().OwnerDocument)));
             });
 
 

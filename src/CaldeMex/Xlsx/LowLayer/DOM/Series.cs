@@ -238,15 +238,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             }
         }
 
-        /// <summary>
-        /// A series is its own list reference.
-        /// </summary>
-        internal Series GetListReference()
-        {
-            return this;
-        }
-
-        internal XmlNode GetBase()
+        internal XmlNode GetNode()
         {
             return _internalNode;
         }
@@ -257,22 +249,14 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         }
 
         /// <summary>
-        /// Writes the ranges back into the series node.
-        /// </summary>
-        public void SetReference()
-        {
-            Save();
-        }
-
-        /// <summary>
         /// The number of value points the range covers now.
         /// </summary>
-        public int Getcount()
+        public int GetCount()
         {
             return ValuesTo.Row - ValuesFrom.Row + 1;
         }
 
-        public void Setcount(int count)
+        public void SetCount(int count)
         {
             foreach (XmlNode ptCount in _internalNode.SelectNodes(".//c:ptCount", XmlNamespaces.CreateNamespaceManager(_internalNode.OwnerDocument)))
             {
