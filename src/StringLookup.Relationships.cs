@@ -35,6 +35,6 @@ internal sealed partial class StringLookup
     /// </summary>
     public string Lookup(string id)
     {
-        return string.Format(Namespaces.XlsxSheetTables, GetFilenameById(id));
+        return string.Format(PartNames.XlFolderPart, GetFilenameById(id));
     }
 }

@@ -15,8 +15,8 @@ namespace CaldeMex.Xlsx
             using (var package = Package.Open(xlsxFile))
             {
                 var sharedString = new SharedStringManager(package, ResourceStringLoader.ResolveString(2092928951));
-                var workbookDom = new StringLookup(package, ResourceStringLoader.ResolveString(2092928939));
-                var relationShipObject = Sheet.GetSheetIds(package, ResourceStringLoader.ResolveString(2092929013));
+                var workbookRelationships = new StringLookup(package, ResourceStringLoader.ResolveString(2092928939));
+                var sheetIds = Sheet.GetSheetIds(package, ResourceStringLoader.ResolveString(2092929013));
 
                 // The chart list is built once and shared by all sheets.
                 var chartCollection = package.GetParts()
@@ -24,25 +24,25 @@ namespace CaldeMex.Xlsx
                     .Select(j => new Chart(j.Uri.ToString(), package))
                     .ToList();
 
-                foreach (var sheetInfo in relationShipObject)
+                foreach (var sheetId in sheetIds)
                 {
-                    var sheetDom = new Sheet(package, workbookDom.Lookup(sheetInfo));
+                    var sheetDom = new Sheet(package, workbookRelationships.Lookup(sheetId));
                     // This context and the processor's data context are separate instances over
                     // the same data source and string table.
                     var sheetProcessState = new SheetWriterContext(new WorkbookContext(dataSource, sharedString, package));
 
                     var sheetProcessor = new HighLayer.SheetProcessor(sheetDom);
                     sheetProcessor.SetCharts(chartCollection);
-                    sheetProcessor.SetOptions(workbookDom);
+                    sheetProcessor.SetWorkbookRelationships(workbookRelationships);
                     sheetProcessor.SetDataContext(new WorkbookContext(dataSource, sharedString, package));
                     sheetProcessor.ProcessSheet();
-                    var table = sheetProcessor.GetParametersMap();
+                    var parameters = sheetProcessor.GetParametersMap();
 
                     // Writes every evaluated parameter into its cell before the sheet part is
                     // saved.
-                    table.ForEach(i => RenderCell(sheetProcessState, i));
+                    parameters.ForEach(i => RenderCell(sheetProcessState, i));
 
-                    sheetDom.Save(package, workbookDom.Lookup(sheetInfo));
+                    sheetDom.Save(package, workbookRelationships.Lookup(sheetId));
                 }
 
                 package.DeletePart(new Uri(ResourceStringLoader.ResolveString(2092928994), UriKind.Relative));

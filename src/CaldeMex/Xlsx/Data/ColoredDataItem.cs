@@ -16,16 +16,16 @@ namespace CaldeMex.Xlsx.Data
 
         }
         
-        ColorAction _op;
+        ColorAction _colorAction;
 
         public ColorAction GetColorAction()
         {
-            return _op;
+            return _colorAction;
         }
 
         public void SetColorAction(ColorAction value)
         {
-            _op = value;
+            _colorAction = value;
         }
 
         internal override XmlNode WriteXml(XmlNode node, DataItemName name, WorkbookContext state)

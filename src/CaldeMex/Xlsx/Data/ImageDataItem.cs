@@ -52,12 +52,12 @@ namespace CaldeMex.Xlsx.Data
 
     private Unit unit;
 
-    public Unit MeasureUnit()
+    public Unit GetMeasureUnit()
     {
       return unit;
     }
 
-    public void MeasureUnit(Unit value)
+    public void SetMeasureUnit(Unit value)
     {
       unit = value;
     }

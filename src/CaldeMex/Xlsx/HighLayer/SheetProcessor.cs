@@ -17,9 +17,9 @@ namespace CaldeMex.Xlsx.HighLayer
         /// </summary>
         List<Chart> charts;
         /// <summary>
-        /// String lookup <see cref="StringLookup"/>
+        /// Workbook relationships <see cref="StringLookup"/>
         /// </summary>
-        StringLookup options;
+        StringLookup workbookRelationships;
         /// <summary>
         /// Workbook context <see cref="WorkbookContext"/>
         /// </summary>
@@ -60,14 +60,14 @@ namespace CaldeMex.Xlsx.HighLayer
             this.charts = value;
         }
 
-        internal StringLookup GetOptions()
+        internal StringLookup GetWorkbookRelationships()
         {
-            return this.options;
+            return this.workbookRelationships;
         }
 
-        internal void SetOptions(StringLookup value)
+        internal void SetWorkbookRelationships(StringLookup value)
         {
-            this.options = value;
+            this.workbookRelationships = value;
         }
 
         internal WorkbookContext GetDataContext()
@@ -238,8 +238,8 @@ namespace CaldeMex.Xlsx.HighLayer
 
             TableDataItem dataItem = GetDataContext().GetCurrentSource()[(DataItemName)table.DataSourceId] as TableDataItem;
 
-            TableCellWriter adapter = new TableCellWriter(GetSheet(), table, GetDataContext());
-            adapter.Extend(dataItem);
+            TableCellWriter writer = new TableCellWriter(GetSheet(), table, GetDataContext());
+            writer.Extend(dataItem);
 
             // The template row already holds one data row, so the table grows by Rows.Count - 1;
             // with 4 rows, a bottom row of 10 becomes 13.

@@ -13,7 +13,7 @@ namespace CaldeMex.Xlsx.HighLayer
         int column;
         int width;
         int height;
-        Cell reference;
+        Cell cell;
         DataItemName name;
 
         public int Row
@@ -45,8 +45,8 @@ namespace CaldeMex.Xlsx.HighLayer
 
         public Cell Cell
         {
-            get { return this.reference; }
-            set { this.reference = value; }
+            get { return this.cell; }
+            set { this.cell = value; }
         }
 
         public DataItemName Name

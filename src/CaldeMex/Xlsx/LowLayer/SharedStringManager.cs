@@ -16,11 +16,11 @@ namespace CaldeMex.Xlsx.LowLayer
     public class SharedStringManager
     {
         XmlDocument doc;
-        List<string> node;
+        List<string> strings;
 
         public SharedStringManager()
         {
-            node = new List<string>();
+            strings = new List<string>();
         }
 
         public SharedStringManager(Package package, string partName)
@@ -38,7 +38,7 @@ namespace CaldeMex.Xlsx.LowLayer
 
         protected void Init(Stream inputStream)
         {
-            this.node = new List<string>();
+            this.strings = new List<string>();
 
             this.doc = new XmlDocument();
             doc.Load(inputStream);
@@ -48,7 +48,7 @@ namespace CaldeMex.Xlsx.LowLayer
 
             // The text of an entry joins its runs and leaves out its phonetic text; Save keeps the
             // entry's own XML while that text is unchanged.
-            this.node = list
+            this.strings = list
                 .Select(i => this.GetText(i))
                 .ToList();
         }
@@ -71,23 +71,23 @@ namespace CaldeMex.Xlsx.LowLayer
 
         internal List<string> GetStrings()
         {
-            return this.node;
+            return this.strings;
         }
 
         internal void SetStrings(List<string> strings)
         {
-            this.node = strings;
+            this.strings = strings;
         }
 
         public string this[int i]
         {
             get
             {
-                return this.node[i];
+                return this.strings[i];
             }
             set
             {
-                this.node[i] = value;
+                this.strings[i] = value;
             }
         }
 
@@ -96,26 +96,26 @@ namespace CaldeMex.Xlsx.LowLayer
         /// </summary>
         public int AddString(string value)
         {
-            if (this.node.Contains(value))
+            if (this.strings.Contains(value))
             {
-                return this.node.IndexOf(value);
+                return this.strings.IndexOf(value);
             }
             else
             {
-                this.node.Add(value);
-                return this.node.Count - 1;
+                this.strings.Add(value);
+                return this.strings.Count - 1;
             }
         }
 
         public void Save(Package package, string partName)
         {
-            var list = this.doc.SelectSingleNode($"default:sst", XmlNamespaces.CreateNamespaceManager(this.doc));
+            var sst = this.doc.SelectSingleNode($"default:sst", XmlNamespaces.CreateNamespaceManager(this.doc));
 
-            var loaded = list.SelectNodes("default:si", XmlNamespaces.CreateNamespaceManager(this.doc)).Cast<XmlNode>().ToList();
+            var loaded = sst.SelectNodes("default:si", XmlNamespaces.CreateNamespaceManager(this.doc)).Cast<XmlNode>().ToList();
             int index = 0;
 
             StringBuilder builder = new StringBuilder();
-            foreach (var item in this.node)
+            foreach (var item in this.strings)
             {
                 // An unchanged entry keeps its own XML, runs and phonetic text included; any other
                 // entry is rewritten as a single plain <t>, escaped for XML.
@@ -126,7 +126,7 @@ namespace CaldeMex.Xlsx.LowLayer
                     builder.AppendFormat("<si><t>{0}</t></si>", HttpUtility.HtmlEncode(item));
             }
 
-            list.InnerXml = builder.ToString();
+            sst.InnerXml = builder.ToString();
 
             using (var underlyingStream = package.GetPart(new Uri(partName, UriKind.Relative)).GetStream())
             {

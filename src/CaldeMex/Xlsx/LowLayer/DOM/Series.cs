@@ -172,7 +172,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
                 // When one column was expanded into several that share its InternalName, the
                 // series is cloned once per column, and the original is then removed from the
                 // chart and the XML.
-                var nextNode = _internalNode.ParentNode;
+                var parentNode = _internalNode.ParentNode;
                 var currentIndex = _parentChart.Series.IndexOf(this);
                 // Clones go in after the original and in column order, both in the list and in the
                 // XML, by chaining InsertAfter on the last inserted node.
@@ -192,7 +192,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
                     // the first branch and does not expand again.
                     tempseries.Extend(table, true);
                     _parentChart.Series.Insert(currentIndex + index, tempseries);
-                    nextNode.InsertAfter(tempseries._internalNode, currentXmlNode);
+                    parentNode.InsertAfter(tempseries._internalNode, currentXmlNode);
                     currentXmlNode = tempseries._internalNode;
                     index++;
                 }

@@ -42,16 +42,16 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         private void InitTables(Package package, string sheetUri)
         {
             var sheetName = Path.GetFileName(sheetUri);
-            var sheetDir = string.Format(Namespaces.XlsxSheetTableDirectory, sheetName);
-            if (package.PartExists(new Uri(sheetDir, UriKind.Relative)))
+            var relationshipsPart = string.Format(PartNames.SheetRelationshipsPart, sheetName);
+            if (package.PartExists(new Uri(relationshipsPart, UriKind.Relative)))
             {
-                var tableRelationship = new StringLookup(package, sheetDir);
+                var tableRelationship = new StringLookup(package, relationshipsPart);
                 foreach (var table in Tables)
                 {
                     // The table target is relative to the sheet folder, so "../" is removed before
                     // it is placed in the table path.
-                    var tableName = string.Format(Namespaces.XlsxSheetTables, tableRelationship.GetFilenameById(table.Id).Replace(@"../", string.Empty));
-                    Table.Init(table, package, tableName);
+                    var tablePart = string.Format(PartNames.XlFolderPart, tableRelationship.GetFilenameById(table.Id).Replace(@"../", string.Empty));
+                    Table.Init(table, package, tablePart);
                 }
             }
         }
@@ -177,9 +177,9 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
             return workBookDocument.SelectNodes("//default:sheets/default:sheet", XmlNamespaces.CreateNamespaceManager(workBookDocument)).Cast<XmlNode>().Select(node => node.Attributes["r:id"].Value).ToArray();
         }
 
-        public void Save(Package package, string workBookXml)
+        public void Save(Package package, string sheetUri)
         {
-            using (var file = package.GetPart(new Uri(workBookXml, UriKind.Relative)).GetStream())
+            using (var file = package.GetPart(new Uri(sheetUri, UriKind.Relative)).GetStream())
             {
                 InternalDocument.Save(file);
                 // Cuts off leftover bytes when the new XML is shorter than the old part.

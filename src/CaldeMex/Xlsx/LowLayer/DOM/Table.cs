@@ -187,13 +187,13 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
         {
             get
             {
-                var rowCountNode = GetInternalDocument().SelectSingleNode("//default:table/default:tableColumns", XmlNamespaces.CreateNamespaceManager(GetInternalDocument()));
-                return int.Parse(rowCountNode.Attributes["count"].Value);
+                var columnsNode = GetInternalDocument().SelectSingleNode("//default:table/default:tableColumns", XmlNamespaces.CreateNamespaceManager(GetInternalDocument()));
+                return int.Parse(columnsNode.Attributes["count"].Value);
             }
             set
             {
-                var rowCountNode = GetInternalDocument().SelectSingleNode("//default:table/default:tableColumns", XmlNamespaces.CreateNamespaceManager(GetInternalDocument()));
-                rowCountNode.Attributes["count"].Value = value.ToString();
+                var columnsNode = GetInternalDocument().SelectSingleNode("//default:table/default:tableColumns", XmlNamespaces.CreateNamespaceManager(GetInternalDocument()));
+                columnsNode.Attributes["count"].Value = value.ToString();
             }
         }
 

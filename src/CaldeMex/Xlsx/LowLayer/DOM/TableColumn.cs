@@ -8,7 +8,7 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
     /// </summary>
     public class TableColumn
     {
-        private string _internal;
+        private string _internalName;
         private string _aggregateFunction;
         private XmlNode _node;
 
@@ -42,8 +42,8 @@ namespace CaldeMex.Xlsx.LowLayer.DOM
 
         public string InternalName
         {
-            get { return _internal; }
-            set { _internal = value; }
+            get { return _internalName; }
+            set { _internalName = value; }
         }
 
         public string AggregateFunction
