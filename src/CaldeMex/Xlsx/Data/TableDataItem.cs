@@ -18,7 +18,7 @@ namespace CaldeMex.Xlsx.Data
     {
       // The only constructor that sets InnerData up front; the others rely on GetRows creating the
       // list lazily.
-      AddRange(new List<DocumentDataSource>());
+      SetRows(new List<DocumentDataSource>());
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ namespace CaldeMex.Xlsx.Data
       return InnerData as List<DocumentDataSource>;
     }
 
-    private void AddRange(List<DocumentDataSource> values)
+    private void SetRows(List<DocumentDataSource> values)
     {
       InnerData = values;
     }
