@@ -84,25 +84,11 @@ namespace CaldeMex.Xlsx.Data
         return Convert.ToString(InnerData);
       else
       {
-        // Every boxed number formats itself here. Unboxing below needs the exact boxed type, so
-        // only the cast matching a stored double or decimal succeeds, giving the same text; the
-        // others throw and are ignored.
+        // Every boxed number formats itself in the current culture; a format it rejects leaves
+        // the text empty.
         try
         {
           data = ((IFormattable)InnerData).ToString(Name.Format, null);
-        }
-        catch { }
-
-        try
-        {
-          data = ((double)InnerData).ToString(Name.Format);
-        }
-        catch { }
-
-
-        try
-        {
-          data = ((decimal)InnerData).ToString(Name.Format);
         }
         catch { }
 
